@@ -307,6 +307,10 @@ namespace GarvoVio {
         private void ImageAllView_MouseRightButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             RENBEVIAUtilityUI.WSContextMenu imgContextMenu = new RENBEVIAUtilityUI.WSContextMenu();
+            imgContextMenu.MenuItemCopy.Click += new System.Windows.RoutedEventHandler(MenuItemCopy_Click);
+            imgContextMenu.MenuItemCut.Click += new System.Windows.RoutedEventHandler(MenuItemCut_Click);
+            imgContextMenu.MenuItemPaste.Click += new System.Windows.RoutedEventHandler(MenuItemPaste_Click);
+            imgContextMenu.MenuItemDelete.Click += new System.Windows.RoutedEventHandler(MenuItemDelete_Click);
 
             this.ContextMenu = null;
             this.ContextMenu = imgContextMenu;
@@ -713,6 +717,7 @@ namespace GarvoVio {
 
 
             //clean up
+            this._layer.Remove(_adorner);
             _adorner = null;
 
 

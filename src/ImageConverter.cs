@@ -7,8 +7,8 @@ using System.Windows;
 using System.Windows.Data;
 using System.IO;
 using System.Globalization;
-using LANRINIASystem;
-using LANRINIAUtility;
+using WSBSystem;
+using WSBUtility;
 
 namespace GarvoVio
 {

@@ -1,0 +1,10 @@
+namespace WSBSystem
+{
+    /// <summary>
+    /// What a view switch is for.
+    /// </summary>
+    public enum EditCmd
+    {
+        DISPLAY
+    }
+}

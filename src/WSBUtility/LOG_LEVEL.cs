@@ -1,0 +1,11 @@
+namespace WSBUtility
+{
+    /// <summary>
+    /// The level written with each line of the log.
+    /// </summary>
+    public enum LOG_LEVEL
+    {
+        ERROR,
+        WARNING
+    }
+}
