@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using WSBKernel;
 using WSBSystem;
@@ -30,6 +31,89 @@ namespace GarvoVio.Tests
 
             Assert.Equal(0, TestDB.Scalar(file, "SELECT COUNT(*) FROM Card"));
             Assert.DoesNotContain(card, system.GetGlobalObj().CardCollection.CardCollection);
+        }
+
+        [Fact]
+        public void SwitchingToAFolder_LoadsJustItsCardsAndRaisesOnCategoryChange()
+        {
+            WSSystem system = WSSystem.CreateSystem();
+            List<CateItem> folders = OpenProjectWithCards(system);
+            Assert.Equal(new string[] { "Root", "Clients", "Recycle Bin" }, folders.ConvertAll(delegate(CateItem c) { return c.Name; }));
+
+            CategoryChangeEventArgs changed = null;
+            WSEvent.EventCategoryChange onChange = delegate(object sender, CategoryChangeEventArgs e) { changed = e; };
+            system.GetEvent().OnCategoryChange += onChange;
+            try
+            {
+                system.GetCommand().RunSwitchCategory(folders[1]);
+            }
+            finally
+            {
+                system.GetEvent().OnCategoryChange -= onChange;
+            }
+
+            WSCardCollection collection = system.GetGlobalObj().CardCollection;
+            Assert.Same(folders[1], changed.Category);
+            Assert.Same(folders[1], collection.GetCurrentCategory());
+            Assert.Equal(new int[] { 1, 3 }, Ids(collection.CardCollection));
+            Assert.Equal("ann.png", collection.CardCollection[0].Front_Pic);
+            Assert.Equal("Ann" + Environment.NewLine + "Clients" + Environment.NewLine + "Root", collection.CardCollection[0].ToText());
+        }
+
+        [Fact]
+        public void MovingCardsToTheRecycleBinAndBackToTheRoot_ChangesFoldersCategoriesAndTheRecordedMove()
+        {
+            WSSystem system = WSSystem.CreateSystem();
+            List<CateItem> folders = OpenProjectWithCards(system);
+            CateItem root = folders[0];
+            CateItem recycle = folders[2];
+            WSCommand command = system.GetCommand();
+            WSCardCollection collection = system.GetGlobalObj().CardCollection;
+            command.RunSwitchCategory(root);
+            List<WSCard> moved = new List<WSCard>(collection.CardCollection);
+
+            command.RunMoveCards(moved, recycle);
+
+            Assert.Same(moved, collection.GetMoveCard());
+            Assert.Same(recycle, collection.GetMoveTargetCate());
+            Assert.Same(recycle, Assert.Single(moved[0].Category));
+            command.RunSwitchCategory(folders[1]);
+            Assert.Equal(new int[] { 3 }, Ids(collection.CardCollection));
+            command.RunSwitchCategory(recycle);
+            Assert.Equal(new int[] { 1, 2 }, Ids(collection.CardCollection));
+
+            moved = new List<WSCard>(new WSCard[] { collection.CardCollection[0] });
+            command.RunMoveCards(moved, root);
+
+            Assert.Same(root, collection.GetMoveTargetCate());
+            Assert.Same(moved, collection.GetMoveCard());
+            Assert.Same(root, Assert.Single(moved[0].Category));
+            command.RunSwitchCategory(recycle);
+            Assert.Equal(new int[] { 2 }, Ids(collection.CardCollection));
+            command.RunSwitchCategory(root);
+            Assert.Equal(new int[] { 1 }, Ids(collection.CardCollection));
+        }
+
+        /// <summary>
+        /// Opens a new project whose folder Clients, ID 0, holds Ann and Cy, and whose root holds
+        /// Ann and Bob; returns its folders.
+        /// </summary>
+        private static List<CateItem> OpenProjectWithCards(WSSystem system)
+        {
+            string file = TestDB.NewFile();
+            system.OpenProject(file);
+            TestDB.Execute(file, "INSERT INTO Category (ID, Name) VALUES (0, 'Clients');" +
+                "INSERT INTO Card (CardID, Tag, Front_Pic) VALUES (1, 'Ann', 'ann.png'), (2, 'Bob', ''), (3, 'Cy', '');" +
+                "INSERT INTO CardCategory (CardID, CateID) VALUES (1, 0), (1, 1), (2, 1), (3, 0);");
+            return system.GetDB().GetCategories(system.GetCurrProject().DBID);
+        }
+
+        private static int[] Ids(IEnumerable<WSCard> cards)
+        {
+            List<int> ids = new List<int>();
+            foreach (WSCard card in cards)
+                ids.Add(card.CardID);
+            return ids.ToArray();
         }
 
         [Fact]

@@ -46,17 +46,82 @@ namespace WCSQLDB
         }
 
         /// <summary>
+        /// The folders of the database, the root first.
+        /// </summary>
+        public List<WSBKernel.CateItem> GetCategories(int dbid)
+        {
+            return ReadCategories(m_Connections[dbid], "SELECT ID, Name FROM Category ORDER BY ID <> $root, ID", "$root", WCSpecCategory.ROOT_ID);
+        }
+
+        /// <summary>
+        /// The cards filed in the folder, each with the list of its folders.
+        /// </summary>
+        public List<WSBKernel.WSCard> GetCards(int dbid, WSBKernel.CateItem category)
+        {
+            SqliteConnection conn = m_Connections[dbid];
+            List<WSBKernel.WSCard> cards = new List<WSBKernel.WSCard>();
+            using (SqliteCommand cmd = CreateCommand(conn, "SELECT Card.CardID, Tag, Front_Pic, Back_Pic FROM Card JOIN CardCategory " +
+                "ON CardCategory.CardID = Card.CardID WHERE CateID = $cate ORDER BY Card.CardID", "$cate", category.ID))
+            using (SqliteDataReader reader = cmd.ExecuteReader())
+            {
+                while (reader.Read())
+                {
+                    WSBKernel.WSCard card = new WSBKernel.WSCard();
+                    card.CardID = reader.GetInt32(0);
+                    card.Tag = reader.GetString(1);
+                    card.Front_Pic = reader.GetString(2);
+                    card.Back_Pic = reader.GetString(3);
+                    cards.Add(card);
+                }
+            }
+            foreach (WSBKernel.WSCard card in cards)
+            {
+                card.Category.AddRange(ReadCategories(conn, "SELECT ID, Name FROM Category JOIN CardCategory ON CateID = ID " +
+                    "WHERE CardID = $id ORDER BY ID", "$id", card.CardID));
+            }
+            return cards;
+        }
+
+        /// <summary>
+        /// Files the card in the folder alone: its links to other folders go.
+        /// </summary>
+        public void MoveCard(int dbid, WSBKernel.WSCard card, WSBKernel.CateItem category)
+        {
+            SqliteConnection conn = m_Connections[dbid];
+            Execute(conn, "DELETE FROM CardCategory WHERE CardID = $id", "$id", card.CardID);
+            Execute(conn, "INSERT INTO CardCategory (CardID, CateID) VALUES ($id, $cate)", "$id", card.CardID, "$cate", category.ID);
+        }
+
+        private static List<WSBKernel.CateItem> ReadCategories(SqliteConnection conn, string sql, params object[] nameValues)
+        {
+            List<WSBKernel.CateItem> categories = new List<WSBKernel.CateItem>();
+            using (SqliteCommand cmd = CreateCommand(conn, sql, nameValues))
+            using (SqliteDataReader reader = cmd.ExecuteReader())
+            {
+                while (reader.Read())
+                    categories.Add(new WSBKernel.CateItem(reader.GetInt32(0), reader.GetString(1)));
+            }
+            return categories;
+        }
+
+        /// <summary>
         /// Runs sql with its parameters given as name, value pairs.
         /// </summary>
         private static int Execute(SqliteConnection conn, string sql, params object[] nameValues)
         {
-            using (SqliteCommand cmd = conn.CreateCommand())
+            using (SqliteCommand cmd = CreateCommand(conn, sql, nameValues))
             {
-                cmd.CommandText = sql;
-                for (int i = 0; i + 1 < nameValues.Length; i += 2)
-                    cmd.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1]);
                 return cmd.ExecuteNonQuery();
             }
+        }
+
+        private static SqliteCommand CreateCommand(SqliteConnection conn, string sql, params object[] nameValues)
+        {
+            SqliteCommand cmd = conn.CreateCommand();
+            cmd.CommandText = sql;
+            for (int i = 0; i + 1 < nameValues.Length; i += 2)
+                cmd.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1]);
+            return cmd;
         }
     }
 }

@@ -30,5 +30,14 @@ namespace WSBSystem
             if (OnViewModeSwitch != null)
                 OnViewModeSwitch(sender, new SwitchModeEventArgs(viewMode, editCmd));
         }
+
+        /// <summary>
+        /// Tells that the current folder has changed and its cards are loaded.
+        /// </summary>
+        public void NotifyCategoryChange(object sender, WSBKernel.CateItem category)
+        {
+            if (OnCategoryChange != null)
+                OnCategoryChange(sender, new CategoryChangeEventArgs(category));
+        }
     }
 }
