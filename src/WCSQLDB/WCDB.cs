@@ -50,34 +50,42 @@ namespace WCSQLDB
         /// </summary>
         public List<WSBKernel.CateItem> GetCategories(int dbid)
         {
-            return ReadCategories(m_Connections[dbid], "SELECT ID, Name FROM Category ORDER BY ID <> $root, ID", "$root", WCSpecCategory.ROOT_ID);
-        }
-
-        /// <summary>
-        /// The cards filed in the folder, each with the list of its folders.
-        /// </summary>
-        public List<WSBKernel.WSCard> GetCards(int dbid, WSBKernel.CateItem category)
-        {
-            SqliteConnection conn = m_Connections[dbid];
-            List<WSBKernel.WSCard> cards = new List<WSBKernel.WSCard>();
-            using (SqliteCommand cmd = CreateCommand(conn, "SELECT Card.CardID, Tag, Front_Pic, Back_Pic FROM Card JOIN CardCategory " +
-                "ON CardCategory.CardID = Card.CardID WHERE CateID = $cate ORDER BY Card.CardID", "$cate", category.ID))
+            List<WSBKernel.CateItem> categories = new List<WSBKernel.CateItem>();
+            using (SqliteCommand cmd = CreateCommand(m_Connections[dbid], "SELECT ID, Name FROM Category ORDER BY ID <> $root, ID", "$root", WCSpecCategory.ROOT_ID))
             using (SqliteDataReader reader = cmd.ExecuteReader())
             {
                 while (reader.Read())
-                {
-                    WSBKernel.WSCard card = new WSBKernel.WSCard();
-                    card.CardID = reader.GetInt32(0);
-                    card.Tag = reader.GetString(1);
-                    card.Front_Pic = reader.GetString(2);
-                    card.Back_Pic = reader.GetString(3);
-                    cards.Add(card);
-                }
+                    categories.Add(new WSBKernel.CateItem(reader.GetInt32(0), reader.GetString(1)));
             }
-            foreach (WSBKernel.WSCard card in cards)
+            return categories;
+        }
+
+        /// <summary>
+        /// The cards filed in the folder, each with the list of its folders, read in one query:
+        /// a row a card and folder, in card order.
+        /// </summary>
+        public List<WSBKernel.WSCard> GetCards(int dbid, WSBKernel.CateItem category)
+        {
+            List<WSBKernel.WSCard> cards = new List<WSBKernel.WSCard>();
+            using (SqliteCommand cmd = CreateCommand(m_Connections[dbid], "SELECT Card.CardID, Tag, Front_Pic, Back_Pic, ID, Name FROM Card " +
+                "JOIN CardCategory ON CardCategory.CardID = Card.CardID JOIN Category ON ID = CateID " +
+                "WHERE Card.CardID IN (SELECT CardID FROM CardCategory WHERE CateID = $cate) ORDER BY Card.CardID, ID", "$cate", category.ID))
+            using (SqliteDataReader reader = cmd.ExecuteReader())
             {
-                card.Category.AddRange(ReadCategories(conn, "SELECT ID, Name FROM Category JOIN CardCategory ON CateID = ID " +
-                    "WHERE CardID = $id ORDER BY ID", "$id", card.CardID));
+                WSBKernel.WSCard card = null;
+                while (reader.Read())
+                {
+                    if (card == null || card.CardID != reader.GetInt32(0))
+                    {
+                        card = new WSBKernel.WSCard();
+                        card.CardID = reader.GetInt32(0);
+                        card.Tag = reader.GetString(1);
+                        card.Front_Pic = reader.GetString(2);
+                        card.Back_Pic = reader.GetString(3);
+                        cards.Add(card);
+                    }
+                    card.Category.Add(new WSBKernel.CateItem(reader.GetInt32(4), reader.GetString(5)));
+                }
             }
             return cards;
         }
@@ -90,18 +98,6 @@ namespace WCSQLDB
             SqliteConnection conn = m_Connections[dbid];
             Execute(conn, "DELETE FROM CardCategory WHERE CardID = $id", "$id", card.CardID);
             Execute(conn, "INSERT INTO CardCategory (CardID, CateID) VALUES ($id, $cate)", "$id", card.CardID, "$cate", category.ID);
-        }
-
-        private static List<WSBKernel.CateItem> ReadCategories(SqliteConnection conn, string sql, params object[] nameValues)
-        {
-            List<WSBKernel.CateItem> categories = new List<WSBKernel.CateItem>();
-            using (SqliteCommand cmd = CreateCommand(conn, sql, nameValues))
-            using (SqliteDataReader reader = cmd.ExecuteReader())
-            {
-                while (reader.Read())
-                    categories.Add(new WSBKernel.CateItem(reader.GetInt32(0), reader.GetString(1)));
-            }
-            return categories;
         }
 
         /// <summary>

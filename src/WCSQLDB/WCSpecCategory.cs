@@ -1,8 +1,7 @@
 namespace WCSQLDB
 {
     /// <summary>
-    /// The two folders every card database has: the root, which holds every card that is not in
-    /// the recycle bin, and the recycle bin.
+    /// The two folders every card database has: the root and the recycle bin.
     /// </summary>
     public static class WCSpecCategory
     {
