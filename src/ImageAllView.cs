@@ -239,6 +239,7 @@ namespace GarvoVio {
         private System.Windows.Media.Imaging.BitmapImage loadicon(string value)
         {
             System.Windows.Media.Imaging.BitmapImage source=new System.Windows.Media.Imaging.BitmapImage();
+            System.IO.FileStream ms = null;
             // An empty path shows the bundled placeholder image and does not touch the file
             // system. value must not be null, because ToString is called on it.
             if (value.ToString().Length == 0)
@@ -249,7 +250,7 @@ namespace GarvoVio {
             else
                 try
                 {
-                    System.IO.FileStream ms = new System.IO.FileStream(value.ToString(), System.IO.FileMode.Open);
+                    ms = new System.IO.FileStream(value.ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
 
                     source.BeginInit();
                     source.StreamSource = ms;
@@ -269,13 +270,19 @@ namespace GarvoVio {
                     ms.Close();
 
                     // Freezing makes the bitmap usable from other threads and stops further
-                    // changes. On failure the caller gets an unfrozen, uninitialised image, and
-                    // the error is logged as a warning.
+                    // changes. On failure the caller gets null, and the error is logged as a
+                    // warning.
                     source.Freeze();
                 }
                 catch (Exception err)
                 {
                     GetSystem().WriteLog("FunctionName:loadPic", WSBUtility.LOG_LEVEL.WARNING, "Error Message:" + err.ToString());
+                    source = null;
+                }
+                finally
+                {
+                    if (ms != null)
+                        ms.Close();
                 }
             return source;
         }
@@ -725,6 +732,7 @@ namespace GarvoVio {
             DragScope.DragLeave -= hndDragScopeLeave;
             DragScope.QueryContinueDrag -= hndQueryContinueDrag;
             DragScope.PreviewDragOver -= hndDragScopeOver;
+            DragScope.PreviewDrop -= new System.Windows.DragEventHandler(DragScope_PreviewDrop);
 
             IsDragging = false;
             this.Cursor = System.Windows.Input.Cursors.Arrow;

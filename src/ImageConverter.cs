@@ -17,7 +17,7 @@ namespace GarvoVio
 
         /// <summary>
         /// An empty path returns the packaged default picture; any other value is opened as a file
-        /// path, decoded 300 px wide and frozen.
+        /// path, decoded 300 px wide and frozen; a file that cannot be read gives null.
         /// </summary>
         public object Convert(object value, Type targetType, object parameter,
         System.Globalization.CultureInfo culture)
@@ -34,7 +34,7 @@ namespace GarvoVio
             FileStream imageSource = null;
             try
             {
-                imageSource = new FileStream(value.ToString(), FileMode.Open);
+                imageSource = new FileStream(value.ToString(), FileMode.Open, FileAccess.Read);
                 bitmap.BeginInit();
                 bitmap.StreamSource = imageSource;
                 bitmap.CreateOptions = BitmapCreateOptions.IgnoreColorProfile;
@@ -60,6 +60,8 @@ namespace GarvoVio
             catch (Exception ex)
             {
                 GetSystem().WriteLog("FunctionName:loadPic", LOG_LEVEL.ERROR, "Error Message:" + ex.ToString());
+                // A bitmap left between BeginInit and EndInit cannot be shown, so the binding gets none.
+                bitmap = null;
             }
             finally
             {
@@ -131,8 +133,11 @@ namespace GarvoVio
 
             g.Dispose();
             sourcePic.Dispose();
+            pen.Dispose();
 
-            return BytesToBitmapImage(BitmapToBytes(newPic));
+            byte[] bytes = BitmapToBytes(newPic);
+            newPic.Dispose();
+            return BytesToBitmapImage(bytes);
 
         }
 
