@@ -46,12 +46,12 @@ namespace GarvoVio {
 
         public int CardSide
         {
-            get { return h; }
-            set { h = value; }
+            get { return _cardSide; }
+            set { _cardSide = value; }
         }
 
         System.Collections.Generic.List<int> flipNo = new System.Collections.Generic.List<int>();
-        private int h;
+        private int _cardSide;
 
         #endregion
 
@@ -73,7 +73,7 @@ namespace GarvoVio {
 
         }
 
-        private static T FindAnchestor<T>(System.Windows.DependencyObject current)
+        private static T FindAncestor<T>(System.Windows.DependencyObject current)
             where T : System.Windows.DependencyObject
         {
             do
@@ -102,33 +102,33 @@ namespace GarvoVio {
                 if (Math.Abs(diff.X) > System.Windows.SystemParameters.MinimumHorizontalDragDistance ||
                    Math.Abs(diff.Y) > System.Windows.SystemParameters.MinimumVerticalDragDistance)
                 {
-                    // Get the dragged ListViewItem 
+                    // Get the dragged ListBoxItem 
                     System.Windows.Controls.ListBox listView = sender as System.Windows.Controls.ListBox;
                     // The press must be on a tile. A move over empty space or the scroll bar
                     // starts no drag.
-                    System.Windows.Controls.ListBoxItem listViewItem = FindAnchestor<System.Windows.Controls.ListBoxItem>((System.Windows.DependencyObject)e.OriginalSource);
+                    System.Windows.Controls.ListBoxItem listBoxItem = FindAncestor<System.Windows.Controls.ListBoxItem>((System.Windows.DependencyObject)e.OriginalSource);
 
-                    if (listViewItem != null)
+                    if (listBoxItem != null)
                     {
                         HideListView.Items.Clear();
-                        System.Collections.Generic.List<WSBKernel.WSCard> tmpArray = WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetSelectCards();
+                        System.Collections.Generic.List<WSBKernel.WSCard> selectedCards = WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetSelectCards();
 
-                        foreach (WSBKernel.WSCard card in tmpArray)
+                        foreach (WSBKernel.WSCard card in selectedCards)
                         {
                             System.Windows.Controls.Image image = new System.Windows.Controls.Image();
-                            System.Windows.Controls.Grid g1 = new System.Windows.Controls.Grid();
+                            System.Windows.Controls.Grid grid = new System.Windows.Controls.Grid();
 
-                            System.Windows.Controls.Border b1 = new System.Windows.Controls.Border();
-                            b1.CornerRadius = new System.Windows.CornerRadius(6);
-                            b1.BorderThickness = new System.Windows.Thickness(2);
+                            System.Windows.Controls.Border border = new System.Windows.Controls.Border();
+                            border.CornerRadius = new System.Windows.CornerRadius(6);
+                            border.BorderThickness = new System.Windows.Thickness(2);
                             if (CardSide == FrontPic)
                                 image.Source = loadicon(card.Front_Pic);
                             else
                                 image.Source = loadicon(card.Back_Pic);
 
-                            g1.Children.Add(b1);
-                            g1.Children.Add(image);
-                            this.HideListView.Items.Add(g1);
+                            grid.Children.Add(border);
+                            grid.Children.Add(image);
+                            this.HideListView.Items.Add(grid);
                             // With more than one selected card the preview is replaced by a single
                             // badge. The list is cleared and the last card's grid gets a blue tile
                             // with the total count on it. The loop keeps going, so each later card
@@ -145,10 +145,10 @@ namespace GarvoVio {
                                 lgb.GradientStops.Add(new System.Windows.Media.GradientStop(System.Windows.Media.Colors.AliceBlue, 0));
                                 lgb.GradientStops.Add(new System.Windows.Media.GradientStop(System.Windows.Media.Colors.Blue, 1));
                                 rect.Fill = lgb;
-                                g1.Children.Add(rect);
+                                grid.Children.Add(rect);
 
                                 System.Windows.Controls.TextBlock textblock = new System.Windows.Controls.TextBlock();
-                                textblock.Text = tmpArray.Count.ToString();
+                                textblock.Text = selectedCards.Count.ToString();
                                 System.Windows.FontSizeConverter fsc = new System.Windows.FontSizeConverter();
                                 textblock.FontSize = (double)fsc.ConvertFromString("16pt");
                                 textblock.Margin = new System.Windows.Thickness(7);
@@ -159,8 +159,8 @@ namespace GarvoVio {
                                 be.KernelType = System.Windows.Media.Effects.KernelType.Box;
                                 textblock.Effect = be;
                                 textblock.Foreground = System.Windows.Media.Brushes.White;
-                                g1.Children.Add(textblock);
-                                HideListView.Items.Add(g1);
+                                grid.Children.Add(textblock);
+                                HideListView.Items.Add(grid);
 
                             }
                         }
@@ -168,15 +168,15 @@ namespace GarvoVio {
                         // Runs a modal drag loop: DoDragDrop inside it does not return until the
                         // drop or cancel, so the removals below happen only after the drag has
                         // ended.
-                        StartDragInProcAdorner(e, listViewItem);
+                        StartDragInProcAdorner(e, listBoxItem);
                         int originalIdx = this.ListBoxConverter.SelectedIndex;
-                        WSBKernel.CateItem tmpArea = WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory();
+                        WSBKernel.CateItem currentArea = WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory();
                         WSBKernel.CateItem targetArea = WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetMoveTargetCate();
 
                         foreach (WSBKernel.WSCard card in WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetMoveCard())
                         {
                             bool cardInMove = false;
-                            if (!WCSQLDB.WCSpecCategory.IsRecycle(tmpArea.ID))
+                            if (!WCSQLDB.WCSpecCategory.IsRecycle(currentArea.ID))
                             {
                                 if (WCSQLDB.WCSpecCategory.IsRecycle(targetArea.ID))   //資源製在前，Root在後
                                 {
@@ -192,7 +192,7 @@ namespace GarvoVio {
                                     // has moved away and is removed from the view.
                                     for (int i = 0; i < card.Category.Count; i++)
                                     {
-                                        if (card.Category[i].ID == tmpArea.ID) //資源製在前，決定目標資料夾是在fullcard的前面或後面
+                                        if (card.Category[i].ID == currentArea.ID) //資源製在前，決定目標資料夾是在fullcard的前面或後面
                                         {
                                             cardInMove = true;
                                             break;
@@ -231,7 +231,7 @@ namespace GarvoVio {
                             if ((originalIdx - 1) > 0)
                                 this.ListBoxConverter.SelectedIndex = originalIdx - 1;
                         }
-                    }//end listviewitem
+                    }//end listboxitem
                 }
             }
         }
@@ -430,32 +430,32 @@ namespace GarvoVio {
 
                 }
                 System.Windows.DataTemplate dataTemplate = current.ContentTemplate;
-                System.Windows.Controls.Image image1 = (System.Windows.Controls.Image)dataTemplate.FindName("ImageName", current);
-                System.Windows.Data.Binding imageBinding;
+                System.Windows.Controls.Image frontImage = (System.Windows.Controls.Image)dataTemplate.FindName("ImageName", current);
+                System.Windows.Data.Binding frontImageBinding;
                 // The named front image gets the chosen side and the back image gets the other. So
                 // choosing "Back" makes the unflipped face show Back_Pic.
                 if (side == FrontPic)
-                    imageBinding = new System.Windows.Data.Binding("Front_Pic");
+                    frontImageBinding = new System.Windows.Data.Binding("Front_Pic");
                 else
-                    imageBinding = new System.Windows.Data.Binding("Back_Pic");
-                imageBinding.Converter = new ImageConverter();
-                imageBinding.IsAsync = false;
-                image1.SetBinding(System.Windows.Controls.Image.SourceProperty, imageBinding);
+                    frontImageBinding = new System.Windows.Data.Binding("Back_Pic");
+                frontImageBinding.Converter = new ImageConverter();
+                frontImageBinding.IsAsync = false;
+                frontImage.SetBinding(System.Windows.Controls.Image.SourceProperty, frontImageBinding);
 
 
-                System.Windows.Controls.Image image2 = (System.Windows.Controls.Image)dataTemplate.FindName("BackImageName", current);
-                System.Windows.Data.Binding imageBinding1;
+                System.Windows.Controls.Image backImage = (System.Windows.Controls.Image)dataTemplate.FindName("BackImageName", current);
+                System.Windows.Data.Binding backImageBinding;
                 if (side == FrontPic)
-                    imageBinding1 = new System.Windows.Data.Binding("Back_Pic");
+                    backImageBinding = new System.Windows.Data.Binding("Back_Pic");
                 else
-                    imageBinding1 = new System.Windows.Data.Binding("Front_Pic");
-                imageBinding1.Converter = new ImageConverter();
-                imageBinding1.IsAsync = false;
-                image2.SetBinding(System.Windows.Controls.Image.SourceProperty, imageBinding1);
+                    backImageBinding = new System.Windows.Data.Binding("Front_Pic");
+                backImageBinding.Converter = new ImageConverter();
+                backImageBinding.IsAsync = false;
+                backImage.SetBinding(System.Windows.Controls.Image.SourceProperty, backImageBinding);
 
-                WSBKernel.WSCard Itm = (WSBKernel.WSCard)image1.DataContext;
-                image1.ToolTip = Itm.ToText(); ;
-                image2.ToolTip = Itm.ToText();
+                WSBKernel.WSCard card = (WSBKernel.WSCard)frontImage.DataContext;
+                frontImage.ToolTip = card.ToText(); ;
+                backImage.ToolTip = card.ToText();
             }
         }
 
@@ -604,8 +604,8 @@ namespace GarvoVio {
                     LoadPicFromCard(CardSide);
                     // This waits until containers exist so the image bindings can be set. It then
                     // scrolls the current card into view.
-                    WSBKernel.WSCard listBoxItem = this.ListBoxConverter.Items[this.ListBoxConverter.Items.Count - 1] as WSBKernel.WSCard;
-                    if (listBoxItem == null) return;
+                    WSBKernel.WSCard lastCard = this.ListBoxConverter.Items[this.ListBoxConverter.Items.Count - 1] as WSBKernel.WSCard;
+                    if (lastCard == null) return;
 
 
                     WSBKernel.WSCard selectedItem = WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCard();
@@ -879,7 +879,7 @@ namespace GarvoVio {
             SizeSlider.Value = tmpValue;
         }
 
-        private void Btn_ZoonIn(object sender, System.Windows.RoutedEventArgs e)
+        private void Btn_ZoomIn(object sender, System.Windows.RoutedEventArgs e)
         {
             double tmpValue = SizeSlider.Value;
             tmpValue += 10;
