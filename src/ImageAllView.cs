@@ -103,7 +103,6 @@ namespace GarvoVio {
                    Math.Abs(diff.Y) > System.Windows.SystemParameters.MinimumVerticalDragDistance)
                 {
                     // Get the dragged ListBoxItem 
-                    System.Windows.Controls.ListBox listView = sender as System.Windows.Controls.ListBox;
                     // The press must be on a tile. A move over empty space or the scroll bar
                     // starts no drag.
                     System.Windows.Controls.ListBoxItem listBoxItem = FindAncestor<System.Windows.Controls.ListBoxItem>((System.Windows.DependencyObject)e.OriginalSource);
@@ -241,16 +240,15 @@ namespace GarvoVio {
             System.Windows.Media.Imaging.BitmapImage source=new System.Windows.Media.Imaging.BitmapImage();
             System.IO.FileStream ms = null;
             // An empty path shows the bundled placeholder image and does not touch the file
-            // system. value must not be null, because ToString is called on it.
-            if (value.ToString().Length == 0)
+            // system. value must not be null, because its Length is read.
+            if (value.Length == 0)
             {
-                source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"pack://application:,,,/GarvoVio;component/Images/無名片圖354x217.png", UriKind.RelativeOrAbsolute));
-                return source;
+                return new System.Windows.Media.Imaging.BitmapImage(new Uri(@"pack://application:,,,/GarvoVio;component/Images/無名片圖354x217.png", UriKind.RelativeOrAbsolute));
             }
             else
                 try
                 {
-                    ms = new System.IO.FileStream(value.ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                    ms = new System.IO.FileStream(value, System.IO.FileMode.Open, System.IO.FileAccess.Read);
 
                     source.BeginInit();
                     source.StreamSource = ms;
@@ -454,7 +452,7 @@ namespace GarvoVio {
                 backImage.SetBinding(System.Windows.Controls.Image.SourceProperty, backImageBinding);
 
                 WSBKernel.WSCard card = (WSBKernel.WSCard)frontImage.DataContext;
-                frontImage.ToolTip = card.ToText(); ;
+                frontImage.ToolTip = card.ToText();
                 backImage.ToolTip = card.ToText();
             }
         }
@@ -609,13 +607,7 @@ namespace GarvoVio {
 
 
                     WSBKernel.WSCard selectedItem = WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCard();
-                    try
-                    {
-                        this.ListBoxConverter.ScrollIntoView(selectedItem);
-                    }
-                    finally
-                    {
-                    }
+                    this.ListBoxConverter.ScrollIntoView(selectedItem);
 
 
 
@@ -709,15 +701,15 @@ namespace GarvoVio {
             HideListView.UpdateLayout();
             // HideListView serves as the drag image. The layout is updated first so it has a
             // measured size, and the height is 80 less than the tile's.
-            this._adorner = new DragAdorner((System.Windows.UIElement)DragScope, (System.Windows.UIElement)this.HideListView, true, 0.5, listboxItem.ActualWidth, listboxItem.ActualHeight - 80);
-            this._layer = System.Windows.Documents.AdornerLayer.GetAdornerLayer((System.Windows.Media.Visual)DragScope);
+            this._adorner = new DragAdorner(DragScope, this.HideListView, true, 0.5, listboxItem.ActualWidth, listboxItem.ActualHeight - 80);
+            this._layer = System.Windows.Documents.AdornerLayer.GetAdornerLayer(DragScope);
             this._layer.Add(_adorner);
             this.IsDragging = true;
             this._dragHasLeftScope = false;
 
             System.Collections.Generic.List<WSBKernel.WSCard> cards = WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetSelectCards();
             System.Windows.DataObject data = new System.Windows.DataObject("WSCardFormat", cards);
-            System.Windows.DragDropEffects de = System.Windows.DragDrop.DoDragDrop(listboxItem, data, System.Windows.DragDropEffects.Copy);
+            System.Windows.DragDrop.DoDragDrop(listboxItem, data, System.Windows.DragDropEffects.Copy);
 
             //reset previous drop setting
             DragScope.AllowDrop = previousDrop;

@@ -27,7 +27,7 @@ namespace GarvoVio
             string noBizcardImageUri = "pack://application:,,,/GarvoVio;component/Images/無名片圖354x217.png";
             if (value.ToString().Length == 0)
             {
-                return bitmap = new BitmapImage(new Uri(noBizcardImageUri, UriKind.Absolute));
+                return new BitmapImage(new Uri(noBizcardImageUri, UriKind.Absolute));
 
             }
 
